@@ -1,0 +1,10 @@
+namespace My {
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "11.0.0.0")]
+    internal class MyApplication : global::Microsoft.VisualBasic.ApplicationServices.ApplicationBase {
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public MyApplication() {
+        }
+    }
+}

@@ -1,0 +1,526 @@
+using GTA;
+using GTA.Math;
+using Microsoft.VisualBasic;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using NAudio.Wave;
+
+public partial class THelper
+{
+    public static void setCollision(GTA.Entity ent, bool collision = true, bool keepPhysics = true)
+    {
+        GTA.Native.Function.Call(GTA.Native.Hash.SET_ENTITY_COLLISION, new GTA.Native.InputArgument[] {ent, collision, keepPhysics});
+    }
+    public static void clearPedBloodDamage(GTA.Ped p)
+    {
+        GTA.Native.Function.Call(GTA.Native.Hash.CLEAR_PED_BLOOD_DAMAGE, new GTA.Native.InputArgument[] {
+                p
+            });
+    }
+    public static void applyPedBloogDamage(GTA.Ped p, string damage)
+    {
+        GTA.Native.Function.Call((GTA.Native.Hash)5106960513763051839L, new GTA.Native.InputArgument[] {
+                p,
+                damage,
+                1d,
+                1d
+            });
+    }
+    public static GTA.Math.Vector2 Convert3dTo2d(GTA.Math.Vector3 pos)
+    {
+        var ret = new GTA.Math.Vector2();
+        // tmpResX and tmpResY are shared output arguments that receive the screen coordinates; the
+        // results are read back only when the native reports success.
+        bool isOK = GTA.Native.Function.Call<bool>((GTA.Native.Hash)3812348786834502901L, new GTA.Native.InputArgument[] {
+                pos.X,
+                pos.Y,
+                pos.Z,
+                tmpResX,
+                tmpResY
+            });
+        if (isOK)
+        {
+            ret.X = (float)tmpResX.GetResult<double>();
+            ret.Y = (float)tmpResY.GetResult<double>();
+        }
+        else
+        {
+            // (-1, -1) marks a position that could not be projected onto the screen; callers must
+            // test for it before using the value.
+            ret.X = -1;
+            ret.Y = -1;
+        }
+        return ret;
+    }
+    public static void attachEntToEnt(GTA.Entity ent1, GTA.Entity ent2, int boneIndexEnt1, int boneIndexEnt2, GTA.Math.Vector3 offset, GTA.Math.Vector3 rot, bool p9 = false, bool isRel = false, bool ignoreUpVec = false, bool p12 = false, bool fixedRot = true)
+    {
+        // The native takes the second bone index after the offsets and flags, not beside the first
+        // entity, so the argument order here differs from the parameter order.
+        GTA.Native.Function.Call(GTA.Native.Hash.ATTACH_ENTITY_TO_ENTITY, new GTA.Native.InputArgument[] {
+                ent1,
+                ent2,
+                boneIndexEnt2,
+                offset.X,
+                offset.Y,
+                offset.Z,
+                rot.X,
+                rot.Y,
+                rot.Z,
+                p9,
+                isRel,
+                ignoreUpVec,
+                p12,
+                boneIndexEnt1,
+                fixedRot
+            });
+    }
+
+    public static void attachEntToEntPhysically(GTA.Entity ent1, GTA.Entity ent2, int boneEnt1, int boneEnt2, GTA.Math.Vector3 offset1, GTA.Math.Vector3 offset2, GTA.Math.Vector3 rot, bool rotFixed = false, double pu1ForceToBreak = 0, bool pu2 = false, bool pu3 = false, bool pu4 = false, int pu5 = 0)
+    {
+        // Unlike the non-physical attach, both bone indices come straight after the entities, and
+        // the break force precedes rotFixed.
+        GTA.Native.Function.Call(GTA.Native.Hash.ATTACH_ENTITY_TO_ENTITY_PHYSICALLY, new GTA.Native.InputArgument[] {
+                ent1,
+                ent2,
+                boneEnt1,
+                boneEnt2,
+                offset1.X,
+                offset1.Y,
+                offset1.Z,
+                offset2.X,
+                offset2.Y,
+                offset2.Z,
+                rot.X,
+                rot.Y,
+                rot.Z,
+                pu1ForceToBreak,
+                rotFixed,
+                pu2,
+                pu3,
+                pu4,
+                pu5
+            });
+    }
+    public static double headingDiff(double heading_1, double heading_2)
+    {
+        double ret;
+        // Headings above 180 are mapped into the range -180..180 first, so 350 becomes -10 before
+        // subtracting.
+        if (heading_1 > 180)
+            heading_1 -= 360;
+        if (heading_2 > 180)
+            heading_2 -= 360;
+        // Example: 10 and 350 give 10 - (-10) = 20.
+        ret = heading_1 - heading_2;
+        // A difference below -180 is wrapped forward by 360, so -200 becomes 160.
+        if (ret < -180)
+            ret = 360 + ret;
+        else if (ret > 180)
+        {
+            // A difference above 180 becomes its negative complement, so 200 becomes -160; the
+            // result stays within -180..180.
+            ret = 360 - ret;
+            if (ret > 0)
+            {
+                ret *= -1;
+            }
+        }
+        return ret;
+    }
+
+    public static void clearObjects(int h, GTA.Math.Vector3 pos, double round=25.0)
+    {
+        try
+        {
+            GTA.Prop o = GTA.Native.Function.Call<GTA.Prop>(GTA.Native.Hash.GET_CLOSEST_OBJECT_OF_TYPE, new GTA.Native.InputArgument[] {
+                    pos.X,
+                    pos.Y,
+                    pos.Z,
+                    round,
+                    h,
+                    0
+                });
+            var mpo = new List<GTA.Prop>();
+            // Stops when no prop of type h is found or the closest one lies at or beyond round;
+            // the native search and this distance check use the same radius.
+            while (Exists(o) && o.Position.DistanceTo(pos) < round)
+            {
+                try
+                {
+                    try
+                    {
+                        o.Detach();
+
+                        // Moving the prop to the world origin takes it out of the search sphere,
+                        // so the next closest-object query returns a different prop instead of the
+                        // same one.
+                        o.Position = GTA.Math.Vector3.Zero;
+                        o.MarkAsNoLongerNeeded();
+                    }
+                    catch (Exception ex)
+                    {
+                        // Exceptions from a single prop are swallowed so one failing prop does not
+                        // abort clearing the rest.
+                        Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+                        Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+                    }
+                    o = GTA.Native.Function.Call<GTA.Prop>(GTA.Native.Hash.GET_CLOSEST_OBJECT_OF_TYPE, new GTA.Native.InputArgument[] {
+                            pos.X,
+                            pos.Y,
+                            pos.Z,
+                            round,
+                            h,
+                            0
+                        });
+                }
+                catch (Exception ex)
+                {
+                    Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+                    Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+                }
+                // Guards against an endless loop: if the native query returns a prop already
+                // handled (for example one that could not be moved), the loop ends rather than
+                // spinning on it.
+                if (mpo.Contains(o))
+                {
+                    break;
+                }
+                mpo.Add(o);
+            }
+        }
+        catch (Exception ex)
+        {
+            Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+            Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+        }
+    }
+
+    public static pedType GetPedType(GTA.Ped p)
+    {
+        try
+        {
+            return (pedType)GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_TYPE, new GTA.Native.InputArgument[] {
+                    p
+                });
+        }
+        catch (Exception ex)
+        {
+            Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+            Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+        }
+        // -1 is returned as a pedType when the native call throws; it is not a normal ped type.
+        return (pedType)(-1);
+    }
+
+    public static GTA.Math.Vector2 getMousePos()
+    {
+        POINTAPI pos = new POINTAPI();
+        THelper.GetCursorPos(ref pos);
+        GTA.Math.Vector2 ret = new GTA.Math.Vector2((float)pos.X, (float)pos.Y);
+        return ret;
+    }
+    public static bool expInArea(GTA.Math.Vector3 pos, double radius, short type = -1)
+    {
+        // A type of -1, the default, is passed through as is to the native.
+        return GTA.Native.Function.Call<bool>(GTA.Native.Hash.IS_EXPLOSION_IN_SPHERE, new GTA.Native.InputArgument[] {
+                (int)type,
+                pos.X,
+                pos.Y,
+                pos.Z,
+                radius
+            });
+    }
+    public static bool secExplosionInArea(GTA.Math.Vector3 pos, double area)
+    {
+        // Checks each listed explosion type in turn and stops at the first hit; each check is a
+        // separate native call, so longer lists cost more per frame.
+        return expInArea(pos, area, 13) || expInArea(pos, area, 20) || expInArea(pos, area, 21) || expInArea(pos, area, 22) || expInArea(pos, area, 19) || expInArea(pos, area, 11) || expInArea(pos, area, 24) || expInArea(pos, area, 12) || expInArea(pos, area, 14) || expInArea(pos, area, 30);
+    }
+    public static bool realExplosionInArea(GTA.Math.Vector3 pos, double area)
+    {
+        return expInArea(pos, area, 29) || expInArea(pos, area, 17) || expInArea(pos, area, 26) || expInArea(pos, area, 28) || expInArea(pos, area, 31) || expInArea(pos, area, 32) || expInArea(pos, area, 34) || expInArea(pos, area, 8) || expInArea(pos, area, 9) || expInArea(pos, area, 15) || expInArea(pos, area, 16) || expInArea(pos, area, 23) || expInArea(pos, area, 27) || expInArea(pos, area, 1) || expInArea(pos, area, 2) || expInArea(pos, area, 5) || expInArea(pos, area, 7) || expInArea(pos, area, 18) || expInArea(pos, area, 25) || expInArea(pos, area, 33) || expInArea(pos, area, 4) || expInArea(pos, area, 6) || expInArea(pos, area, 10);
+    }
+    public static void missionEntity(GTA.Entity ent, bool p1, bool p2)
+    {
+        GTA.Native.Function.Call(GTA.Native.Hash.SET_ENTITY_AS_MISSION_ENTITY, new GTA.Native.InputArgument[] { ent, p1, p2 });
+    }
+
+    public static GTA.Math.Vector3 getCreationPos(double dist = 15.0, double worldDownAmount=15.0)
+    {
+        // Places the point dist units opposite the camera's facing direction and worldDownAmount
+        // units below it, e.g. with the defaults 15 behind and 15 down.
+        return GameplayCamera.Position - THelper.RotationToDirection(GameplayCamera.Rotation) * (float)dist + GTA.Math.Vector3.WorldDown * (float)worldDownAmount;
+    }
+    public static void saveUserClothes(GTA.Ped user, int modelHash=0)
+    {
+        TUserClothes tUser = null;
+        foreach (TUserClothes t in usersClothesList)
+        {
+            // An entry matches by model hash when a nonzero hash is given, otherwise by the same
+            // ped instance; the first match in list order wins.
+            if ((t.modelHash == modelHash && modelHash != 0) || (t.user == user))
+            {
+                tUser = t;
+                break;
+            }
+        }
+        if (tUser == null)
+        {
+            tUser = new TUserClothes();
+            tUser.modelHash = modelHash;
+            // bPlayer records whether the ped was the player character at the time the entry was
+            // created; it is not updated later.
+            tUser.bPlayer = (user == GTA.Game.Player.Character);
+            usersClothesList.Add(tUser);
+            tUser.user = user;
+        }
+        // All four lists are cleared and refilled together so their indices stay aligned per slot.
+        tUser.comp_var.Clear();
+        tUser.tex_var.Clear();
+        tUser.prop_var.Clear();
+        tUser.prop_tex_var.Clear();
+        short i = 0;
+        // Saves slots 0 through 20 inclusive, giving 21 entries per list; prop and component
+        // values share the same slot index.
+        do
+        {
+            int r = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_DRAWABLE_VARIATION, new GTA.Native.InputArgument[] { user, (int)i });
+            int rr = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_TEXTURE_VARIATION, new GTA.Native.InputArgument[] { user, (int)i });
+            int rrr = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_PROP_INDEX, new GTA.Native.InputArgument[] { user, (int)i });
+            int rrrr = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_PROP_TEXTURE_INDEX, new GTA.Native.InputArgument[] { user, (int)i });
+            tUser.comp_var.Add((short)r);
+            tUser.tex_var.Add((short)rr);
+            tUser.prop_var.Add((short)rrr);
+            tUser.prop_tex_var.Add((short)rrrr);
+            i = (short)(i + 1);
+        } while (i <= 20);
+    }
+    public static void restoreUserClothes(GTA.Ped user, int modelHash = 0)
+    {
+        TUserClothes tUser = null;
+        foreach (TUserClothes t in usersClothesList)
+        {
+            if ((t.modelHash == modelHash && modelHash != 0) || (t.user == user))
+            {
+                tUser = t;
+                break;
+            }
+        }
+        if (tUser != null)
+        {
+            short i = 0;
+            // The loop bound comes from the saved count, so restore always covers exactly the
+            // slots that were saved.
+            short stop = (short)(tUser.comp_var.Count - 1);
+            for (i = 0; i <= stop; i++)
+            {
+                // Skips a saved drawable and texture pair the current model does not accept, e.g.
+                // when restoring onto a different model by hash.
+                if (GTA.Native.Function.Call<bool>(GTA.Native.Hash.IS_PED_COMPONENT_VARIATION_VALID, new GTA.Native.InputArgument[] { user, (int)i, (int)tUser.comp_var[i], (int)tUser.tex_var[i] }))
+                {
+                    GTA.Native.Function.Call(GTA.Native.Hash.SET_PED_COMPONENT_VARIATION, new GTA.Native.InputArgument[] { user, (int)i, (int)tUser.comp_var[i], (int)tUser.tex_var[i], 0 });
+                }
+            }
+            GTA.Native.Function.Call(GTA.Native.Hash.CLEAR_ALL_PED_PROPS, new GTA.Native.InputArgument[] { });
+            i = 0;
+            stop = (short)(tUser.prop_var.Count - 1);
+            for (i = 0; i <= stop; i++)
+            {
+                GTA.Native.Function.Call(GTA.Native.Hash.SET_PED_PROP_INDEX, new GTA.Native.InputArgument[] { user, (int)i, (int)tUser.prop_var[i], (int)tUser.prop_tex_var[i], false });
+            }
+        }
+    }
+public static void saveUserWeapons(GTA.Ped user, int modelHash = 0)
+    {
+        TWeaponBackup tBack = null;
+        foreach (TWeaponBackup t in userWeaponsBackup)
+        {
+            if ((t.modelHash == modelHash && modelHash != 0) || (t.user == user))
+            {
+                tBack = t;
+                break;
+            }
+        }
+        if (tBack == null)
+        {
+            tBack = new TWeaponBackup();
+            tBack.modelHash = modelHash;
+            tBack.bPlayer = (user == GTA.Game.Player.Character);
+            userWeaponsBackup.Add(tBack);
+            tBack.user = user;
+        }
+        tBack.weapons.Clear();
+        foreach (GTA.Native.WeaponHash w in getWeaponsList())
+        {
+            // Only weapons the ped holds are saved; the check runs over the fixed list from
+            // getWeaponsList, so weapons outside that list are never backed up.
+            if (!((user.Weapons[w]) == null))
+            {
+                TWeaponsList weapon = new TWeaponsList();
+                weapon.weapon = w;
+                weapon.ammo = user.Weapons[w].Ammo;
+                weapon.ammoInClip = user.Weapons[w].AmmoInClip;
+                tBack.weapons.Add(weapon);
+            }
+        }
+    }
+    public static void restorePedWeapons(GTA.Ped user, int modelHash = 0)
+    {
+        TWeaponBackup tBack = null;
+        foreach (TWeaponBackup t in userWeaponsBackup)
+        {
+            if ((t.modelHash == modelHash && modelHash != 0) || (t.user == user))
+            {
+                tBack = t;
+                break;
+            }
+        }
+        if (tBack != null)
+        {
+            // The current weapon is remembered first because giving weapons can change the
+            // selection, and it is reselected at the end.
+            GTA.Weapon cur = user.Weapons.Current;
+            foreach (TWeaponsList w in tBack.weapons)
+            {
+                user.Weapons.Give(w.weapon, w.ammo, false, false);
+                // Ammo and clip are set after Give so the stored values replace whatever Give
+                // assigned.
+                user.Weapons[w.weapon].Ammo = w.ammo;
+                user.Weapons[w.weapon].AmmoInClip = w.ammoInClip;
+            }
+            user.Weapons.Select(cur);
+        }
+    }
+public static List<GTA.Native.WeaponHash> getWeaponsList()
+    {
+        // The list is built once on first call and the same instance is returned afterwards;
+        // callers share and can modify it.
+        if (weaponsList.Count == 0)
+        {
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1357824103)));
+            weaponsList.Add((GTA.Native.WeaponHash)584646201);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1074790547)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-494615257)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-270015777)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1786099057)));
+            weaponsList.Add((GTA.Native.WeaponHash)2132975508);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1654528753)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1600701090)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-2084633992)));
+            weaponsList.Add((GTA.Native.WeaponHash)2144741730);
+            weaponsList.Add((GTA.Native.WeaponHash)171789620);
+            weaponsList.Add((GTA.Native.WeaponHash)1593441988);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-2067956739)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1834847097)));
+            weaponsList.Add((GTA.Native.WeaponHash)101631238);
+            weaponsList.Add((GTA.Native.WeaponHash)2138347493);
+            weaponsList.Add((GTA.Native.WeaponHash)1141786504);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1813897027)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1568386805)));
+            weaponsList.Add((GTA.Native.WeaponHash)1305664598);
+            weaponsList.Add((GTA.Native.WeaponHash)1627465347);
+            weaponsList.Add((GTA.Native.WeaponHash)1317494643);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-102973651)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-771403250)));
+            weaponsList.Add((GTA.Native.WeaponHash)984333226);
+            weaponsList.Add((GTA.Native.WeaponHash)205991906);
+            weaponsList.Add((GTA.Native.WeaponHash)1672152130);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1716189206)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-952879014)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1660422300)));
+            weaponsList.Add((GTA.Native.WeaponHash)324215364);
+            weaponsList.Add((GTA.Native.WeaponHash)1119849093);
+            weaponsList.Add((GTA.Native.WeaponHash)615608432);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1466123874)));
+            weaponsList.Add((GTA.Native.WeaponHash)1737195953);
+            weaponsList.Add((GTA.Native.WeaponHash)883325847);
+            weaponsList.Add((GTA.Native.WeaponHash)453432689);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1716589765)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1420407917)));
+            weaponsList.Add((GTA.Native.WeaponHash)487013001);
+            weaponsList.Add((GTA.Native.WeaponHash)1834241177);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1312131151)));
+            weaponsList.Add((GTA.Native.WeaponHash)2017895192);
+            weaponsList.Add((GTA.Native.WeaponHash)736523883);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-37975472)));
+            weaponsList.Add((GTA.Native.WeaponHash)100416529);
+            weaponsList.Add((GTA.Native.WeaponHash)126349499);
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1076751822)));
+            weaponsList.Add(unchecked((GTA.Native.WeaponHash)(-1063057011)));
+            weaponsList.Add((GTA.Native.WeaponHash)741814745);
+            weaponsList.Add((GTA.Native.WeaponHash)911657153);
+            weaponsList.Add((GTA.Native.WeaponHash)137902532);
+        }
+        return weaponsList;
+    }
+    public static void checkRandom()
+    {
+        // Seeded from the current millisecond, so seeds range only over 0..999.
+        if (TRandom == null)
+            TRandom = new Random(DateAndTime.Now.Millisecond);
+    }
+
+    public static int addDecal(GTA.Math.Vector3 pos, TDecalTypes type, double pWidth=1, double pHeight=1, double timeOut=20.0, double opacity=1.0, double rCoef=0.1, double gCoef=0.1, double bCoef=0.1)
+    {
+        return GTA.Native.Function.Call<int>(GTA.Native.Hash.ADD_DECAL, new GTA.Native.InputArgument[] {
+                (int)type,
+                pos.X,
+                pos.Y,
+                pos.Z,
+                0,
+                0,
+                -1.0,
+                0,
+                1.0,
+                0,
+                pWidth,
+                pHeight,
+                rCoef, gCoef, bCoef,
+                opacity,
+                timeOut,
+                0,
+                0,
+                0
+            });
+    }
+
+    public static int getSoundID(ref int sID)
+    {
+        // Pool of reusable sound handles: a new handle is requested from the game only when the
+        // pool is empty, otherwise the oldest released one is reused.
+        if (soundIDList.Count == 0)
+            soundIDList.Add(GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_SOUND_ID, new GTA.Native.InputArgument[] { }));
+        sID = soundIDList[0];
+        // The handle leaves the pool while in use and returns only through releaseSoundID.
+        soundIDList.RemoveAt(0);
+        return sID;
+    }
+    public static void releaseSoundID(int sId, bool bStop = true)
+    {
+        // Negative ids are ignored, so a caller may pass -1 for a handle it never obtained.
+        if (sId > -1)
+        {
+            if (bStop)
+                GTA.Native.Function.Call(GTA.Native.Hash.STOP_SOUND, new GTA.Native.InputArgument[] { sId });
+            // Duplicate releases are ignored so one handle can never be handed out twice.
+            if (!soundIDList.Contains(sId))
+                soundIDList.Add(sId);
+        }
+    }
+
+    public static bool checkTextureFile(string sFile)
+    {
+        // Each path hits the disk only once; the result is cached, so a file created later is
+        // still reported missing.
+        if (!textureFilesList.Contains(sFile))
+        {
+            textureFilesList.Add(sFile);
+            if (File.Exists(sFile))
+                textureFilesListOK.Add(sFile);
+        }
+        return textureFilesListOK.Contains(sFile);
+    }
+}
