@@ -10,6 +10,143 @@ using NAudio.Wave;
 
 public partial class THelper
 {
+    public enum pedType { Cop = 6, SWAT = 27 }
+    // The game's control indices, 0 to 338, and decal types; none is named here.
+    public enum controls { }
+    public enum TDecalTypes { }
+    public enum HeavyCarType { insurgent }
+
+    public static Random TRandom;
+    // Shared output arguments of Convert3dTo2d.
+    public static GTA.Native.OutputArgument tmpResX = new GTA.Native.OutputArgument();
+    public static GTA.Native.OutputArgument tmpResY = new GTA.Native.OutputArgument();
+    public static List<TUserClothes> usersClothesList = new List<TUserClothes>();
+    public static List<TWeaponBackup> userWeaponsBackup = new List<TWeaponBackup>();
+    public static List<GTA.Native.WeaponHash> weaponsList = new List<GTA.Native.WeaponHash>();
+    public static List<int> soundIDList = new List<int>();
+    public static List<string> textureFilesList = new List<string>();
+    public static List<string> textureFilesListOK = new List<string>();
+    public static List<string> NIBSoundAliasList = new List<string>();
+    public static double timeCoef = 1;
+    public static bool bRestoreTimeScale = false;
+    public static List<string> buttonPressedList = new List<string>();
+    public static List<GTA.Ped> copsWithRPG = new List<GTA.Ped>();
+    public static List<THeavyCarEnemy> heavyCarsList = new List<THeavyCarEnemy>();
+    public static List<TParachutePed> parachutePedList = new List<TParachutePed>();
+    // The frame rate that per-frame amounts are tuned for.
+    public static int fpsBase = 60;
+    public static double avgFPS = fpsBase;
+    public static DateTime timerPerformanceCheck = DateAndTime.Now;
+    public static int performanceCheckPos = 0;
+    public static List<double> performanceCheckList = new List<double>();
+
+    public struct POINTAPI
+    {
+        public int X;
+        public int Y;
+    }
+
+    [System.Runtime.InteropServices.DllImport("user32.dll")]
+    public static extern bool GetCursorPos(ref POINTAPI lpPoint);
+
+    // Declared as the callers use it: the command and the answer buffer are both passed by
+    // reference, and MCI writes its answer into the buffer.
+    [System.Runtime.InteropServices.DllImport("winmm.dll", EntryPoint = "mciSendStringA", CharSet = System.Runtime.InteropServices.CharSet.Ansi)]
+    public static extern int mciSendString([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VBByRefStr)] ref string lpstrCommand, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VBByRefStr)] ref string lpstrReturnString, int uReturnLength, int hwndCallback);
+
+    /// <summary>
+    /// The assembly's name less its last four characters: "SpeedUnleash.net" gives "SpeedUnleash".
+    /// </summary>
+    public static string getScriptname()
+    {
+        string name = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
+        return name.Substring(0, name.Length - 4);
+    }
+
+    public static bool _iskeyPressed(Keys key)
+    {
+        return GTA.Game.IsKeyPressed(key);
+    }
+
+    public static bool Exists(GTA.Entity ent)
+    {
+        return ent != null && ent.Exists();
+    }
+    public static bool isPed(GTA.Entity ent)
+    {
+        return ent is GTA.Ped;
+    }
+    public static bool isVehicle(GTA.Entity ent)
+    {
+        return ent is GTA.Vehicle;
+    }
+    public static bool isObject(GTA.Entity ent)
+    {
+        return ent is GTA.Prop;
+    }
+    public static int getHashKey(string name)
+    {
+        return GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_HASH_KEY, name);
+    }
+
+    /// <summary>
+    /// Turns a rotation in degrees (pitch X, yaw Z) into a unit direction; yaw 0 faces north.
+    /// </summary>
+    public static GTA.Math.Vector3 RotationToDirection(GTA.Math.Vector3 rotation)
+    {
+        double pitch = rotation.X * Math.PI / 180;
+        double yaw = rotation.Z * Math.PI / 180;
+        double flat = Math.Abs(Math.Cos(pitch));
+        return new GTA.Math.Vector3((float)(-Math.Sin(yaw) * flat), (float)(Math.Cos(yaw) * flat), (float)Math.Sin(pitch));
+    }
+
+    /// <summary>
+    /// The ground under pos; pos itself when the game finds no ground there.
+    /// </summary>
+    public static GTA.Math.Vector3 getGroundPos(GTA.Math.Vector3 pos)
+    {
+        var groundZ = new GTA.Native.OutputArgument();
+        if (!GTA.Native.Function.Call<bool>(GTA.Native.Hash.GET_GROUND_Z_FOR_3D_COORD, pos.X, pos.Y, pos.Z, groundZ, false))
+            return pos;
+        return new GTA.Math.Vector3(pos.X, pos.Y, groundZ.GetResult<float>());
+    }
+
+    /// <summary>
+    /// Requests the dictionary and answers whether it is loaded yet; call again until it is.
+    /// </summary>
+    public static bool anim_requestDict(string dict)
+    {
+        GTA.Native.Function.Call(GTA.Native.Hash.REQUEST_ANIM_DICT, dict);
+        return GTA.Native.Function.Call<bool>(GTA.Native.Hash.HAS_ANIM_DICT_LOADED, dict);
+    }
+
+    public static void playSoundFromEntity(int soundId, string sound, GTA.Entity ent, string soundSet)
+    {
+        GTA.Native.Function.Call(GTA.Native.Hash.PLAY_SOUND_FROM_ENTITY, soundId, sound, ent, soundSet, 0, 0);
+    }
+
+    /// <summary>
+    /// Requests the effect's asset and, once it is loaded, plays the effect once on the bone.
+    /// </summary>
+    public static void ptfx_triggerOnPedBone(GTA.Entity ped, int bone, string effect, string asset, GTA.Math.Vector3 offset, GTA.Math.Vector3 rot, double scale)
+    {
+        GTA.Native.Function.Call(GTA.Native.Hash.REQUEST_NAMED_PTFX_ASSET, asset);
+        if (!GTA.Native.Function.Call<bool>(GTA.Native.Hash.HAS_NAMED_PTFX_ASSET_LOADED, asset))
+            return;
+        GTA.Native.Function.Call(GTA.Native.Hash._SET_PTFX_ASSET_NEXT_CALL, asset);
+        GTA.Native.Function.Call(GTA.Native.Hash.START_PARTICLE_FX_NON_LOOPED_ON_PED_BONE, effect, ped, offset.X, offset.Y, offset.Z, rot.X, rot.Y, rot.Z, bone, scale, false, false, false);
+    }
+
+    public static bool isButtonJustPressed(controls control)
+    {
+        return GTA.Native.Function.Call<bool>(GTA.Native.Hash.IS_CONTROL_JUST_PRESSED, 0, (int)control);
+    }
+
+    public static string getControlName(int index)
+    {
+        return ((controls)index).ToString();
+    }
+
     public static void setCollision(GTA.Entity ent, bool collision = true, bool keepPhysics = true)
     {
         GTA.Native.Function.Call(GTA.Native.Hash.SET_ENTITY_COLLISION, new GTA.Native.InputArgument[] {ent, collision, keepPhysics});
@@ -324,7 +461,7 @@ public partial class THelper
                     GTA.Native.Function.Call(GTA.Native.Hash.SET_PED_COMPONENT_VARIATION, new GTA.Native.InputArgument[] { user, (int)i, (int)tUser.comp_var[i], (int)tUser.tex_var[i], 0 });
                 }
             }
-            GTA.Native.Function.Call(GTA.Native.Hash.CLEAR_ALL_PED_PROPS, new GTA.Native.InputArgument[] { });
+            GTA.Native.Function.Call(GTA.Native.Hash.CLEAR_ALL_PED_PROPS, new GTA.Native.InputArgument[] { user });
             i = 0;
             stop = (short)(tUser.prop_var.Count - 1);
             for (i = 0; i <= stop; i++)
