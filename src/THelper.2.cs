@@ -582,6 +582,119 @@ public partial class THelper
         public bool bOk;
         private int timeCounter;
         private int vehWeaponHash;
+
+        private static readonly VehicleSeat[] shooterSeats = { VehicleSeat.Passenger, VehicleSeat.LeftRear, VehicleSeat.RightRear };
+
+        /// <summary>
+        /// Spawns the car on the ground 50 units behind the target, with a driver, a shooter on
+        /// each passenger seat and a blip, and registers it in heavyCarsList.
+        /// </summary>
+        public THeavyCarEnemy(Entity pTarget, HeavyCarType pType)
+        {
+            target = pTarget;
+            type = pType;
+            veh = World.CreateVehicle(type.ToString(), THelper.getGroundPos(target.Position - THelper.RotationToDirection(target.Rotation) * 50));
+            driver = veh.CreatePedOnSeat(VehicleSeat.Driver, "s_m_y_swat_01");
+            shooter = new List<Ped>();
+            bResetShootPos = new List<bool>();
+            foreach (VehicleSeat seat in shooterSeats)
+            {
+                shooter.Add(veh.CreatePedOnSeat(seat, "s_m_y_swat_01"));
+                bResetShootPos.Add(true);
+            }
+            // The car's own weapon, e.g. VEHICLE_WEAPON_TURRET_INSURGENT.
+            vehWeaponHash = THelper.getHashKey("VEHICLE_WEAPON_TURRET_" + type.ToString());
+            aBlip = veh.AddBlip();
+            timerShootInterval = DateAndTime.Now;
+            THelper.heavyCarsList.Add(this);
+            bOk = true;
+        }
+
+        /// <summary>
+        /// Throws once the car, its driver or the target is gone or dead, so that heavyCarsTick
+        /// finishes the car.
+        /// </summary>
+        public void tick()
+        {
+            if (!THelper.Exists(veh) || veh.IsDead || !THelper.Exists(driver) || driver.IsDead || !THelper.Exists(target) || target.IsDead)
+                throw new Exception("Heavy car, driver or target lost");
+
+            // The chase is given on the first tick and again every second.
+            if (timeCounter == 0) GTA.Native.Function.Call(GTA.Native.Hash.TASK_VEHICLE_CHASE, driver, target);
+            timeCounter += interval;
+            if (timeCounter >= 1000) timeCounter = 0;
+
+            if (DateAndTime.Now.Subtract(timerShootInterval).TotalMilliseconds < shootInterval) return;
+            timerShootInterval = DateAndTime.Now;
+
+            for (int i = 0; i < shooter.Count; i++)
+            {
+                if (!THelper.Exists(shooter[i]) || shooter[i].IsDead) continue;
+                if (bResetShootPos[i])
+                {
+                    // A shooter's first aim starts at the car, arms the car's weapon and eases
+                    // onto the target from there.
+                    bResetShootPos[i] = false;
+                    shootPosEase = veh.Position;
+                    GTA.Native.Function.Call(GTA.Native.Hash.SET_CURRENT_PED_VEHICLE_WEAPON, shooter[i], vehWeaponHash);
+                }
+                // aimFixCoef 1 aims straight at the target; smaller values trail behind it.
+                shootPosEase += (target.Position - shootPosEase) * (float)aimFixCoef;
+                GTA.Native.Function.Call(GTA.Native.Hash.TASK_VEHICLE_SHOOT_AT_COORD, shooter[i], shootPosEase.X, shootPosEase.Y, shootPosEase.Z, 1.0);
+            }
+        }
+
+        /// <summary>
+        /// Removes the blip, sends the crew after the target on foot and leaves car and crew to
+        /// the game.
+        /// </summary>
+        public void finish(string reason)
+        {
+            bOk = false;
+            aBlip.Remove();
+            THelper.evadePassengers(veh, target, WeaponHash.AdvancedRifle);
+            foreach (Entity e in shooter.Concat(new Entity[] { driver, veh }))
+            {
+                if (THelper.Exists(e)) e.MarkAsNoLongerNeeded();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A ped leaving a helicopter: once out, it gets a parachute and the task to land at
+    /// landingPos; it leaves parachutePedList when it has landed, died or is gone.
+    /// </summary>
+    public class TParachutePed
+    {
+        public Ped ped;
+        public Vector3 landingPos;
+        private bool bTaskGiven = false;
+
+        public TParachutePed(Ped pPed, Vector3 pLandingPos)
+        {
+            ped = pPed;
+            landingPos = pLandingPos;
+            THelper.parachutePedList.Add(this);
+        }
+
+        public void tick()
+        {
+            if (!THelper.Exists(ped) || ped.IsDead)
+            {
+                THelper.parachutePedList.Remove(this);
+            }
+            else if (!bTaskGiven)
+            {
+                if (ped.IsInVehicle()) return;
+                bTaskGiven = true;
+                ped.Weapons.Give(WeaponHash.Parachute, 1, false, true);
+                GTA.Native.Function.Call(GTA.Native.Hash.TASK_PARACHUTE_TO_TARGET, ped, landingPos.X, landingPos.Y, landingPos.Z);
+            }
+            else if (!ped.IsInAir)
+            {
+                THelper.parachutePedList.Remove(this);
+            }
+        }
     }
     /// <summary>
     /// Matches by game handle; entries whose entity no longer resolves are skipped instead of
@@ -700,7 +813,7 @@ public partial class THelper
         TMenu.drawRect(0.128, 0.35, 0.16, 0.6, Color.FromArgb(200, 0, 0, 0));
 
         double fPos = 0.05;
-        Color wht = new Color();
+        Color wht = Color.White;
 
         foreach (String s in buttonPressedList)
         {
@@ -722,6 +835,7 @@ public partial class THelper
                 if (!(GTA.Game.Player.WantedLevel < minWantedLevel) && copsWithRPG.Count < maxCops)
                 {
                     Ped[] nPeds = World.GetNearbyPeds(GTA.Game.Player.Character, 35);
+                    THelper.checkRandom();
 
                     for (int i = 0; i < nPeds.Length; i++)
                     {
@@ -914,15 +1028,15 @@ public partial class THelper
         else
         {
             if (performanceCheckList[performanceCheckPos] < lastTime) performanceCheckList[performanceCheckPos] = lastTime;
-            performanceCheckPos = performanceCheckPos + 1;
         }
+        performanceCheckPos = performanceCheckPos + 1;
     }
 
     public static void performanceCheckShowInfo()
     {
         double fPos = 0.1;
 
-        System.Drawing.Color wht = new System.Drawing.Color();
+        System.Drawing.Color wht = System.Drawing.Color.White;
 
         foreach (double d in performanceCheckList)
         {
