@@ -171,6 +171,23 @@ namespace My {
         }
         
         /// <summary>
+        /// Lazy: each item is processed as the result is enumerated, elements through
+        /// ProcessXElement for a sequence of XElement, any item through ProcessObject otherwise.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+        public static global::System.Collections.IEnumerable RemoveNamespaceAttributes(string[] inScopePrefixes, global::System.Xml.Linq.XNamespace[] inScopeNs, global::System.Collections.Generic.List<global::System.Xml.Linq.XAttribute> attributes, global::System.Collections.IEnumerable obj) {
+            if (!object.ReferenceEquals(obj, null)) {
+                var closure = new RemoveNamespaceAttributesClosure(inScopePrefixes, inScopeNs, attributes);
+                var elements = (obj as global::System.Collections.Generic.IEnumerable<global::System.Xml.Linq.XElement>);
+                if (!object.ReferenceEquals(elements, null)) {
+                    return global::System.Linq.Enumerable.Select(elements, closure.ProcessXElement);
+                }
+                return global::System.Linq.Enumerable.Select(global::System.Linq.Enumerable.Cast<object>(obj), closure.ProcessObject);
+            }
+            return obj;
+        }
+        
+        /// <summary>
         /// Holds the three arguments so the removal can run per item as a single-argument call;
         /// ProcessObject passes non-elements through without descending into sequences.
         /// </summary>
