@@ -126,6 +126,7 @@ public class SpeedUnleash : Script
 
 		if (mMenu.keyDown(e.KeyCode) == TMenu.menuResult.selectItem) {
 			if (Operators.CompareString(mMenu.selectedItem().name, "close", false) == 0) {
+				mMenu.closeMenu();
 				return;
 			}
 		}
@@ -142,6 +143,8 @@ public class SpeedUnleash : Script
 		// Use this to make sure the mod is completely loaded before performing any in-game/ini changes
 		if (!loadMod())
 			return;
+		checkMenu();
+		mMenu.drawMenu();
 
 		// Counts 10, 20, … 1010, then resets to 0.
 		timeCounter = (short)unchecked(timeCounter + intervalValue);
