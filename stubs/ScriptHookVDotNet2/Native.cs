@@ -80,7 +80,9 @@ namespace GTA.Native
 				answer = HashKey((string)arguments[0].Value);
 			else if (Answers.TryGetValue(hash, out Func<InputArgument[], object> game))
 				answer = game(arguments);
-			if (answer == null || answer is T)
+			if (answer == null)
+				return default(T);
+			if (answer is T)
 				return (T)answer;
 			return (T)Convert.ChangeType(answer, typeof(T), CultureInfo.InvariantCulture);
 		}
