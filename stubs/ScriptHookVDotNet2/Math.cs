@@ -1,7 +1,4 @@
 // Stand-in for ScriptHookVDotNet's v2 API, GTA.Math: the vectors the project calls.
-using System;
-using System.Globalization;
-
 namespace GTA.Math
 {
 	public struct Vector2
@@ -29,10 +26,5 @@ namespace GTA.Math
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
 		public static Vector3 operator *(Vector3 a, float scale) { return new Vector3(a.X * scale, a.Y * scale, a.Z * scale); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "X:{0} Y:{1} Z:{2}", X, Y, Z);
-		}
 	}
 }

@@ -33,7 +33,6 @@ namespace GTA
 		private readonly string name;
 
 		public Model(string name) { this.name = name; Hash = Function.HashKey(name); }
-		public Model(int hash) { name = null; Hash = hash; }
 
 		public static implicit operator Model(string name) { return new Model(name); }
 
@@ -47,7 +46,7 @@ namespace GTA
 			return max.GetResult<Vector3>() - min.GetResult<Vector3>();
 		}
 
-		public override string ToString() { return name ?? Hash.ToString(); }
+		public override string ToString() { return name; }
 	}
 
 	public abstract class Entity
