@@ -964,7 +964,7 @@ public partial class THelper
                 p.CanRagdoll = true;
                 if (weaponToUse != 0)
                 {
-                    p.Weapons.Give(WeaponHash.AdvancedRifle, 1000, true, true);
+                    p.Weapons.Give(weaponToUse, 1000, true, true);
                 }
 
                 Model aModel = veh.Model;
@@ -986,6 +986,8 @@ public partial class THelper
                 GTA.Native.Function.Call(GTA.Native.Hash.CLOSE_SEQUENCE_TASK, groupHash);
                 // Starts the recorded leave-then-fight sequence on this passenger.
                 GTA.Native.Function.Call(GTA.Native.Hash.TASK_PERFORM_SEQUENCE, p, groupHash);
+                // The ped keeps its copy; clearing frees the sequence's slot in the game's pool.
+                GTA.Native.Function.Call(GTA.Native.Hash.CLEAR_SEQUENCE_TASK, arg);
             }
         }
     }

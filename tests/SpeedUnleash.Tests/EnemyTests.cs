@@ -47,7 +47,10 @@ public class EnemyTests : GameTest
 		Ped passenger = heli.CreatePedOnSeat(VehicleSeat.Passenger, "s_m_y_swat_01");
 		passenger.Position = heli.Position;
 
-		THelper.evadePassengers(heli, Game.Player.Character, WeaponHash.AdvancedRifle);
+		THelper.evadePassengers(heli, Game.Player.Character, WeaponHash.RPG);
+		Assert.Null(passenger.Weapons[WeaponHash.AdvancedRifle]);
+		Assert.NotNull(passenger.Weapons[WeaponHash.RPG]);
+		Assert.Same(calls(Hash.OPEN_SEQUENCE_TASK)[0][0], calls(Hash.CLEAR_SEQUENCE_TASK).Single()[0]);
 		THelper.TParachutePed jumper = Assert.Single(THelper.parachutePedList);
 		Assert.Equal(new[] { 0f, 50f, 7f }, new[] { jumper.landingPos.X, jumper.landingPos.Y, jumper.landingPos.Z });
 
