@@ -842,7 +842,7 @@ public partial class THelper
                         Ped p = nPeds[i];
                         try
                         {
-                            if (THelper.Exists(p) && (THelper.GetPedType(p) == THelper.pedType.Cop || THelper.GetPedType(p) == THelper.pedType.SWAT))
+                            if (copsWithRPG.Count < maxCops && !copsWithRPG.Contains(p) && THelper.Exists(p) && (THelper.GetPedType(p) == THelper.pedType.Cop || THelper.GetPedType(p) == THelper.pedType.SWAT))
                             {
                                 // Even chance between an RPG and a homing launcher.
                                 if (THelper.TRandom.NextDouble() < 0.5)

@@ -85,6 +85,9 @@ public class EnemyTests : GameTest
 		Assert.Empty(THelper.copsWithRPG);
 
 		THelper.copsWithRPGTick(1000, 2, 2);
+		Assert.Equal(cops.Take(2), THelper.copsWithRPG);
+		// Cops already armed are not added twice.
+		THelper.copsWithRPGTick(1000, 2, 5);
 		Assert.Equal(cops, THelper.copsWithRPG);
 		Assert.All(cops, c => Assert.Contains(c.Weapons.Current.Hash, new[] { WeaponHash.RPG, WeaponHash.HomingLauncher }));
 		Assert.Null(civilian.Weapons.Current);
