@@ -18,8 +18,8 @@ public class NAudioPlayer
 	public int length = 0;
 
 	/// <summary>
-	/// On any failure, such as a missing file or no sound device, bWorking stays false and every
-	/// method quietly does nothing or returns 0/false.
+	/// On any failure, such as a missing file or no sound device, bWorking stays false, what was
+	/// opened is closed, and every method quietly does nothing or returns 0/false.
 	/// </summary>
 	public NAudioPlayer(string s)
 	{
@@ -35,8 +35,23 @@ public class NAudioPlayer
 		}
 		catch (Exception ex) {
 			ProjectData.SetProjectError(ex);
+			dispose();
 			ProjectData.ClearProjectError();
 		}
+	}
+
+	/// <summary>
+	/// Stops the output and closes the file; the player then works no more.
+	/// </summary>
+	public void dispose()
+	{
+		bWorking = false;
+		if (dso != null)
+			dso.Dispose();
+		if (wc != null)
+			wc.Dispose();
+		if (wfr != null)
+			wfr.Dispose();
 	}
 
 	public void setVolume(double dVolumeMulti)

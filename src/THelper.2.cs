@@ -374,6 +374,10 @@ public partial class THelper
                 // Frees the alias so a new player can open it again.
                 THelper.NIBSoundAliasList.Remove(sAlias);
             }
+            else
+            {
+                nPlayer.dispose();
+            }
 
             loopingSound = false;
             loopSound = false;

@@ -15,6 +15,12 @@ public class SoundTests : GameTest
 		return file;
 	}
 
+	// Throws while anything still holds the file open.
+	private static void openAlone(string file)
+	{
+		File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+	}
+
 	[Fact]
 	public void PlayerWritesItsFirstRunSettingsThenReadsTheTrueLengthThroughNAudio()
 	{
@@ -31,6 +37,8 @@ public class SoundTests : GameTest
 		Assert.Equal("1.5", ini.ReadINI("NAudioVolume", "general", ""));
 		player.seek(400);
 		Assert.Equal(400, player.getPosition());
+		player.delete();
+		openAlone(file);
 
 		var missing = Assert.Throws<Exception>(() => new THelper.NIBSoundPlayer("none.wav", "third"));
 		Assert.Equal("File not found: none.wav", missing.Message);
@@ -46,6 +54,13 @@ public class SoundTests : GameTest
 		for (int poll = 1; poll < 10; poll++)
 			Assert.True(player.isPlaying());
 		Assert.False(player.isPlaying());
+
+		// A-law opens as a file yet is refused by the mixer.
+		string alaw = Path.GetFullPath("alaw.wav");
+		using (var writer = new WaveFileWriter(alaw, WaveFormat.CreateALawFormat(8000, 1)))
+			writer.Write(new byte[8000], 0, 8000);
+		Assert.Equal(0, new NAudioPlayer(alaw).length);
+		openAlone(alaw);
 	}
 
 	[Fact]
