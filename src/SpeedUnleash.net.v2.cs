@@ -111,6 +111,9 @@ public class SpeedUnleash : Script
 		// Check that hotkeys are pressed: GUI
 		// [scriptsKeys.ini] hkShowMenu
 		bool tempShowmenulogic;
+		// Keys pressed before loadMod has made the menu are ignored.
+		if (mMenu == null)
+			return;
 		if ((e.KeyCode == hkShowMenu)) {
 			// With no second key set, the first key alone counts as the hotkey.
 			tempShowmenulogic = hkShowMenuKeyTwo == Keys.None || THelper._iskeyPressed(hkShowMenuKeyTwo);

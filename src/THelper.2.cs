@@ -758,8 +758,8 @@ public partial class THelper
     {
         if (THelper.bRestoreTimeScale)
         {
-            THelper.bRestoreTimeScale = false;
             changeTimeStale(1);
+            THelper.bRestoreTimeScale = false;
         }
     }
 
