@@ -84,14 +84,14 @@ public partial class THelper
             if (!File.Exists(sFile) ) throw new System.Exception("File not found: " + sFile);
             try
             {
-                String vk;
+                String messOne;
 
-                String shaza = Assembly.GetExecutingAssembly().GetName().Name;
-                shaza = Path.GetFileName(shaza);
+                String iniName = Assembly.GetExecutingAssembly().GetName().Name;
+                iniName = Path.GetFileName(iniName);
                 // Drops the last four characters of the assembly name and appends ".ini", so
                 // "SpeedUnleash.net" reads settings from ".\Scripts\SpeedUnleash.ini".
-                shaza = shaza.Substring(0, shaza.Length - 4) + ".ini";
-                CustomIniFile CustomIni = new CustomIniFile(@".\Scripts\" + shaza);
+                iniName = iniName.Substring(0, iniName.Length - 4) + ".ini";
+                CustomIniFile CustomIni = new CustomIniFile(@".\Scripts\" + iniName);
                 // An empty key means first run, so a value is written to the file before it is
                 // read back.
                 if (Operators.CompareString(CustomIni.ReadINI("bUseNaudio2", "general", ""), "", false) == 0)
@@ -131,9 +131,9 @@ public partial class THelper
 
                     sAlias = pAlias;
 
-                    vk = "Open \"" + sFile + "\" alias " + pAlias;
-                    String vk2 = Conversions.ToString(0);
-                    mciSendString(ref vk, ref vk2, 0, 0);
+                    messOne = "Open \"" + sFile + "\" alias " + pAlias;
+                    String messTwo = Conversions.ToString(0);
+                    mciSendString(ref messOne, ref messTwo, 0, 0);
 
                     bWorking = true;
                 }
@@ -962,7 +962,7 @@ public partial class THelper
                 // Between OPEN and CLOSE, task calls given ped 0 are recorded into the sequence
                 // rather than run at once.
                 GTA.Native.Function.Call(GTA.Native.Hash.OPEN_SEQUENCE_TASK, arg);
-                int groupHash = arg.GetResult<Int32>();
+                int sequence = arg.GetResult<Int32>();
                 GTA.Native.Function.Call(GTA.Native.Hash.TASK_LEAVE_VEHICLE, 0, veh, 4096);
 
                 p.CanRagdoll = true;
@@ -987,9 +987,9 @@ public partial class THelper
                     GTA.Native.Function.Call(GTA.Native.Hash.TASK_COMBAT_PED, 0, targetEntity, 0, 16);
                 }
 
-                GTA.Native.Function.Call(GTA.Native.Hash.CLOSE_SEQUENCE_TASK, groupHash);
+                GTA.Native.Function.Call(GTA.Native.Hash.CLOSE_SEQUENCE_TASK, sequence);
                 // Starts the recorded leave-then-fight sequence on this passenger.
-                GTA.Native.Function.Call(GTA.Native.Hash.TASK_PERFORM_SEQUENCE, p, groupHash);
+                GTA.Native.Function.Call(GTA.Native.Hash.TASK_PERFORM_SEQUENCE, p, sequence);
                 // The ped keeps its copy; clearing frees the sequence's slot in the game's pool.
                 GTA.Native.Function.Call(GTA.Native.Hash.CLEAR_SEQUENCE_TASK, arg);
             }

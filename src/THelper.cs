@@ -424,14 +424,14 @@ public partial class THelper
         // values share the same slot index.
         do
         {
-            int r = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_DRAWABLE_VARIATION, new GTA.Native.InputArgument[] { user, (int)i });
-            int rr = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_TEXTURE_VARIATION, new GTA.Native.InputArgument[] { user, (int)i });
-            int rrr = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_PROP_INDEX, new GTA.Native.InputArgument[] { user, (int)i });
-            int rrrr = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_PROP_TEXTURE_INDEX, new GTA.Native.InputArgument[] { user, (int)i });
-            tUser.comp_var.Add((short)r);
-            tUser.tex_var.Add((short)rr);
-            tUser.prop_var.Add((short)rrr);
-            tUser.prop_tex_var.Add((short)rrrr);
+            int drawable = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_DRAWABLE_VARIATION, new GTA.Native.InputArgument[] { user, (int)i });
+            int texture = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_TEXTURE_VARIATION, new GTA.Native.InputArgument[] { user, (int)i });
+            int prop = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_PROP_INDEX, new GTA.Native.InputArgument[] { user, (int)i });
+            int propTexture = GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_PED_PROP_TEXTURE_INDEX, new GTA.Native.InputArgument[] { user, (int)i });
+            tUser.comp_var.Add((short)drawable);
+            tUser.tex_var.Add((short)texture);
+            tUser.prop_var.Add((short)prop);
+            tUser.prop_tex_var.Add((short)propTexture);
             i = (short)(i + 1);
         } while (i <= 20);
     }
