@@ -60,7 +60,7 @@ public class SpeedUnleash : Script
 		Tick += general_tick;
 
 		// timeCounter adds intervalValue each tick, so both must stay the same value.
-		Interval = (int)intervalValue;
+		Interval = intervalValue;
 
 		bLoadingMod = true;
 		timerWaitLoadMod = DateAndTime.Now;

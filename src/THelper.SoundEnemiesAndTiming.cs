@@ -540,9 +540,7 @@ public partial class THelper
                     victim.ApplyForce(flightDir * (float)desiredSpeed * (float)hitForceCoef * (float)massCoef, vSpin);
                 }
 
-                DateTime time = Microsoft.VisualBasic.DateAndTime.Now;
-                TimeSpan t = time.Subtract(timerHit);
-                double timeMS = t.TotalMilliseconds;
+                double timeMS = Microsoft.VisualBasic.DateAndTime.Now.Subtract(timerHit).TotalMilliseconds;
 
                 // Windows scale with timeCoef, so in slow motion (timeCoef 1.5) the push lasts 450
                 // ms instead of 300.
@@ -902,7 +900,7 @@ public partial class THelper
         try
         {
             // The constructor is left to register the car itself; the reference is not kept here.
-            THeavyCarEnemy theavycar = new THeavyCarEnemy(pTarget, pType);
+            new THeavyCarEnemy(pTarget, pType);
         }
         catch (System.Exception ex)
         {
@@ -971,15 +969,14 @@ public partial class THelper
                     p.Weapons.Give(weaponToUse, 1000, true, true);
                 }
 
-                Model aModel = veh.Model;
-                if (aModel.IsHelicopter)
+                if (veh.Model.IsHelicopter)
                 {
                     // Lands helicopter passengers 50 units ahead of their facing, 2 units above
                     // the ground.
                     Vector3 heliEvadePos = THelper.getGroundPos(p.Position + THelper.RotationToDirection(p.Rotation) * 50) + Vector3.WorldUp * 2;
                     // The constructor is left to register the ped for its own tick; the reference
                     // is not kept here.
-                    TParachutePed tparachuteped = new TParachutePed(p, heliEvadePos);
+                    new TParachutePed(p, heliEvadePos);
                 }
 
                 if (THelper.Exists(targetEntity))
@@ -1004,7 +1001,7 @@ public partial class THelper
     {
         avgFPS += (GTA.Game.FPS - avgFPS) * 0.1;
 
-        return (double)fpsBase / avgFPS;
+        return fpsBase / avgFPS;
     }
 
     public static void clearPerformanceCheck()

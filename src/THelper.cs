@@ -356,8 +356,7 @@ public partial class THelper
     {
         POINTAPI pos = new POINTAPI();
         THelper.GetCursorPos(ref pos);
-        GTA.Math.Vector2 ret = new GTA.Math.Vector2((float)pos.X, (float)pos.Y);
-        return ret;
+        return new GTA.Math.Vector2(pos.X, pos.Y);
     }
     public static bool expInArea(GTA.Math.Vector3 pos, double radius, short type = -1)
     {
