@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Reflection;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using GTA;
@@ -86,12 +85,8 @@ public partial class THelper
             {
                 String messOne;
 
-                String iniName = Assembly.GetExecutingAssembly().GetName().Name;
-                iniName = Path.GetFileName(iniName);
-                // Drops the last four characters of the assembly name and appends ".ini", so
                 // "SpeedUnleash.net" reads settings from ".\Scripts\SpeedUnleash.ini".
-                iniName = iniName.Substring(0, iniName.Length - 4) + ".ini";
-                CustomIniFile CustomIni = new CustomIniFile(@".\Scripts\" + iniName);
+                CustomIniFile CustomIni = new CustomIniFile(@".\Scripts\" + THelper.getScriptname() + ".ini");
                 // An empty key means first run, so a value is written to the file before it is
                 // read back.
                 if (Operators.CompareString(CustomIni.ReadINI("bUseNaudio2", "general", ""), "", false) == 0)
